@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace selnevex.Games.TicTacToe
+{
+    public partial class App : Application
+    {
+    }
+}
