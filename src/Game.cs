@@ -315,8 +315,6 @@ namespace selnevex.Games.TicTacToe
                }
             }
 
-            // Only the first completed line found is used, so cells on a second simultaneous
-            // winning line are not reported.
             if (player != null)
             {
                for (var i = 0; i < winPositions.Count; i++)
@@ -326,8 +324,6 @@ namespace selnevex.Games.TicTacToe
                      return true;
                   }
                }
-
-               return false;
             }
          }
 

@@ -46,6 +46,21 @@ namespace selnevex.Games.TicTacToe.Tests
       }
 
       [Fact]
+      public void AMoveThatCompletesTwoLinesWinsOnBoth()
+      {
+         var game = Play(0, 1, 1, 1, 0, 2, 1, 2, 1, 0, 2, 1, 2, 0, 2, 2, 0, 0);
+
+         Assert.Equal(Player.PlayerX, game.Winner);
+
+         Assert.True(game.IsWinPosition(0, 0));
+         Assert.True(game.IsWinPosition(0, 1));
+         Assert.True(game.IsWinPosition(0, 2));
+         Assert.True(game.IsWinPosition(1, 0));
+         Assert.True(game.IsWinPosition(2, 0));
+         Assert.False(game.IsWinPosition(1, 1));
+      }
+
+      [Fact]
       public void PerfectComputerTakesAWinBeforeBlockingAndBlocksALoss()
       {
          var game = Play(0, 0, 1, 0, 0, 1, 1, 1);
