@@ -16,6 +16,8 @@ namespace selnevex.Games.TicTacToe
       /// </summary>
       private static readonly ReadOnlyCollection<ReadOnlyCollection<Position>> _winCombinations;
 
+      private static readonly Random _random = new Random();
+
       static Game()
       {
          var list = new List<ReadOnlyCollection<Position>>();
@@ -290,10 +292,7 @@ namespace selnevex.Games.TicTacToe
 
          if (positions.Count > 0)
          {
-            // A new Random on each call.
-            var random = new Random();
-
-            var position = positions[random.Next(positions.Count)];
+            var position = positions[_random.Next(positions.Count)];
 
             DoMove(position.Row, position.Column);
          }
