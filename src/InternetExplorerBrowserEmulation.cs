@@ -37,23 +37,25 @@ namespace selnevex.Games.TicTacToe
          {
             // OpenSubKey returns null if the key does not exist. The method then returns false
             // without creating it.
-            var regKey = Registry.CurrentUser.OpenSubKey(BrowserEmulationKey, true);
-            if (regKey != null)
+            using (var regKey = Registry.CurrentUser.OpenSubKey(BrowserEmulationKey, true))
             {
-               // The value is named after the running executable's file name, without its path.
-               var fileName = Path.GetFileName(Environment.GetCommandLineArgs()[0]);
-               if (browserEmulationVersion != BrowserEmulationVersion.Default)
+               if (regKey != null)
                {
-                  // if it's a valid value, update or create the value
-                  regKey.SetValue(fileName, (int)browserEmulationVersion, RegistryValueKind.DWord);
-               }
-               else
-               {
-                  // otherwise, remove the existing value
-                  regKey.DeleteValue(fileName, false);
-               }
+                  // The value is named after the running executable's file name, without its path.
+                  var fileName = Path.GetFileName(Environment.GetCommandLineArgs()[0]);
+                  if (browserEmulationVersion != BrowserEmulationVersion.Default)
+                  {
+                     // if it's a valid value, update or create the value
+                     regKey.SetValue(fileName, (int)browserEmulationVersion, RegistryValueKind.DWord);
+                  }
+                  else
+                  {
+                     // otherwise, remove the existing value
+                     regKey.DeleteValue(fileName, false);
+                  }
 
-               result = true;
+                  result = true;
+               }
             }
          }
          catch (SecurityException)
