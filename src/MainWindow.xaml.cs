@@ -19,7 +19,7 @@ namespace selnevex.Games.TicTacToe
         private readonly DispatcherTimer _dispatcherTimer;
         private int _frameHeight = 590;
         private int _frameWidth = 750;
-        private Uri _link = new Uri("https://checkout.example/CLIENT_ID/?scope=cart&cart=CART_ID&cfg=inapp_all_features");
+        private Uri _link = new Uri(DefaultLink);
         private Visibility _settingsVisibility = Visibility.Collapsed;
 
         public MainWindow()
@@ -53,7 +53,7 @@ namespace selnevex.Games.TicTacToe
             string link = GetArgument("-u");
 
             if (string.IsNullOrWhiteSpace(link))
-                link = V;
+                link = DefaultLink;
 
             Link = new Uri(link);
 
@@ -61,7 +61,7 @@ namespace selnevex.Games.TicTacToe
                 SettingsVisibility = Visibility.Visible;
         }
 
-        private const string V = "https://checkout.example/CLIENT_ID/?scope=cart&cart=CART_ID&cfg=inapp_all_features";
+        private const string DefaultLink = "https://checkout.example/CLIENT_ID/?scope=cart&cart=CART_ID&cfg=inapp_all_features";
         public int FrameHeight
         {
             get => _frameHeight;
