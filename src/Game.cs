@@ -292,9 +292,7 @@ namespace selnevex.Games.TicTacToe
 
          if (positions.Count > 0)
          {
-            var position = positions[_random.Next(positions.Count)];
-
-            DoMove(position.Row, position.Column);
+            DoMove(positions[_random.Next(positions.Count)]);
          }
       }
 
