@@ -19,9 +19,7 @@ namespace selnevex.Games.TicTacToe
 
          for (var i = 0; i < 3; i++)
          {
-            var rowDefinition = new RowDefinition();
-
-            _grid.RowDefinitions.Add(rowDefinition);
+            _grid.RowDefinitions.Add(new RowDefinition());
 
             for (var j = 0; j < 3; j++)
             {
@@ -29,9 +27,7 @@ namespace selnevex.Games.TicTacToe
                // three.
                if (i == 0)
                {
-                  var columnDefinition = new ColumnDefinition();
-
-                  _grid.ColumnDefinitions.Add(columnDefinition);
+                  _grid.ColumnDefinitions.Add(new ColumnDefinition());
                }
 
                var label = new Label();
